@@ -42,7 +42,7 @@ namespace CookieChipper
         private bool CookieIsAjar()
         {
             path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), JarPath);
-            if (!Directory.Exists(path)) { Directory.CreateDirectory(path); return false; }
+            if (!Directory.Exists(path)) { Directory.CreateDirectory(path); }
 
             path = Path.Combine(path, JarFile);
             if (!File.Exists(path)) { return false; }
@@ -113,6 +113,8 @@ namespace CookieChipper
 
         public void Bake(Cookie cookie)
         {
+            // States are worked out anew, so Remove takes Locked away.
+            cookie.State = 0;
             if (locked.Contains(cookie.Domain)) { cookie.State |= CookieState.Locked; }
             if (IsFavorite(cookie)) { cookie.State |= CookieState.Favorite; }
 
