@@ -47,10 +47,7 @@ namespace CookieChipper
             for (Cookie cookie = provider.GetNext(); cookie != null; cookie = provider.GetNext())
             {
                 oven.Bake(cookie);
-                ListViewItem item = listView.Items.Add(cookie.Domain);
-                item.Tag = cookie;
-                item.SubItems.AddRange(new string[4]);
-                ShowRow(item);
+                ShowRow(listView.Items.Add(new ListViewItem(new[] { cookie.Domain, "", "", "", "" }) { Tag = cookie }));
             }
             Say($"{listView.Items.Count} cookies.");
         }
