@@ -23,8 +23,9 @@ namespace CookieChipper.Tests
             Environment.SetEnvironmentVariable("COOKIECHIPPER_COOKIES", folder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(folder, "jar"));
 
-            // A hash table of 32 blocks at 0x4000, then a URL record of 4 blocks per site.
-            int blocks = 32 + sites.Length * 4;
+            // A hash table of 32 blocks at 0x4000, then a URL record of 8 blocks per site, so
+            // that the block count is a multiple of 8, as msiecfinfo needs to see a freed record.
+            int blocks = 32 + sites.Length * 8;
             var index = new byte[0x4000 + blocks * 128];
             void Put(int at, byte[] bytes) => bytes.CopyTo(index, at);
             void Int(int at, int value) => Put(at, BitConverter.GetBytes(value));
@@ -51,11 +52,11 @@ namespace CookieChipper.Tests
                     File.SetLastWriteTime(Path.Combine(folder, file), updated);
                 }
 
-                int record = 0x5000 + i * 512;
+                int record = 0x5000 + i * 1024;
                 Int(0x4010 + i * 8, (i + 1) << 8);
                 Int(0x4014 + i * 8, record);
                 Put(record, Encoding.ASCII.GetBytes("URL "));
-                Int(record + 4, 4);
+                Int(record + 4, 8);
                 Put(record + 8, BitConverter.GetBytes(updated.ToFileTimeUtc()));
                 Put(record + 16, BitConverter.GetBytes(updated.ToFileTimeUtc()));
                 DateTime utc = expires.ToUniversalTime();

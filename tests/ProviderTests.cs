@@ -68,7 +68,7 @@ namespace CookieChipper.Tests
             using (var cache = new CookieCacheProvider())
             {
                 cache.Open();
-                Assert.Equal(new[] { 1, 36 }, new[] { cache.Header.Records, cache.Header.AllocatedBlocks });
+                Assert.Equal(new[] { 1, 40 }, new[] { cache.Header.Records, cache.Header.AllocatedBlocks });
             }
         }
 
@@ -99,7 +99,7 @@ namespace CookieChipper.Tests
                 {
                     string[] names = { "pathBox", "signatureBox", "fileSizeBox", "fileSizeKBox", "hashLabel", "hashKBox", "slotsBox", "allocatedKBox", "cacheKBox", "quotaKBox" };
                     Assert.Equal(new[] { $"{Path.Combine(folder, "index.dat")}{Environment.NewLine}(Cookies folder)", "Client UrlCache MMF Ver 5.2",
-                        "21,504", "(21KB)", "Hash tables (1):", "(4KB)", "(510 free)", "(5KB)", "(0KB)", "(1,024KB)" },
+                        "22,528", "(22KB)", "Hash tables (1):", "(4KB)", "(510 free)", "(6KB)", "(0KB)", "(1,024KB)" },
                         names.Select(name => window.Controls.Find(name, true)[0].Text));
                 }
             }
