@@ -113,7 +113,8 @@ namespace CookieChipper
 
         private void Clean(object sender, EventArgs e)
         {
-            if (!Confirm("Delete every cookie whose domain is not locked?")) { return; }
+            // With no cookies listed the source may not be open, and there is nothing to clean.
+            if (listView.Items.Count == 0 || !Confirm("Delete every cookie whose domain is not locked?")) { return; }
             int count = provider.Clean(c => !oven.IsLocked(c));
             LoadCookies();
             Say($"{count} cookies cleaned.");
