@@ -11,7 +11,7 @@ namespace CookieChipper
     /// </summary>
     class CookieCacheProvider : ICookieProvider
     {
-        #region Fields (6)
+        #region Fields (10)
 
         private const string Signature = "Client UrlCache MMF Ver 5.2";
         private const int BlockSize = 128;
