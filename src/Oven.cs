@@ -8,9 +8,10 @@ namespace CookieChipper
 {
     class Oven : INotifyPropertyChanged
     {
-        #region Fields (6)
+        #region Fields (7)
 
         private string path;
+        private bool unread;
         private readonly string JarPath = @"GalriRo\CookieChipper";
         private readonly string JarFile = "CookieJar.dat";
 
@@ -55,7 +56,8 @@ namespace CookieChipper
 
         private void PilferCookies()
         {
-            // Any read error is swallowed, and domains read before it stay in locked.
+            // A read error is swallowed and domains read before it stay in locked, but Save then
+            // keeps the jar as it is.
             try
             {
                 using (StreamReader file = File.OpenText(path))
@@ -75,7 +77,7 @@ namespace CookieChipper
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { unread = true; }
         }
 
         private void LoadFavorites()
@@ -86,9 +88,8 @@ namespace CookieChipper
                 foreach (string file in Directory.EnumerateFiles(path,"*.url",SearchOption.AllDirectories))
                 {
                     string url = IniProvider.Read(file, "InternetShortcut", "URL");
-                    if (!string.IsNullOrEmpty(url))
+                    if (!string.IsNullOrEmpty(url) && Uri.TryCreate(url, UriKind.Absolute, out Uri NetSite))
                     {
-                        Uri NetSite = new Uri(url);
                         string site;
                         if (NetSite.Host.StartsWith("www.") && NetSite.Host.Length > 4) { site = NetSite.Host.Substring(4); }
                         else { site = NetSite.Host; }
@@ -161,6 +162,7 @@ namespace CookieChipper
 
         public void Save()
         {
+            if (unread) { return; }
             using (StreamWriter file = File.CreateText(path))
             {
                 // The first line is the run time as a 16-digit hex file time, which PilferCookies
