@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 namespace CookieChipper {
-	internal class PropertiesWindow : OptionalForm {
+	internal class PropertiesWindow : Form {
 		/// <summary>
 		/// Size of a block in bytes. Block counts are multiplied by it before FormatBytes.
 		/// </summary>
