@@ -35,12 +35,12 @@ namespace CookieChipper {
 	private Label quotaULabel;
 	private Label allocatedULabel;
 	private Label blocksULabel;
-	private Label fizeSizeULabel;
+	private Label fileSizeULabel;
 	private Label slotsBox;
 	private Label hashLabel;
 	private Label hashTablesBox;
 	private Label hashKBox;
-	private Label label1;
+	private Label hashULabel;
 	private Panel hashPanel;
 	private System.ComponentModel.IContainer components = null;
 
@@ -138,12 +138,12 @@ this.cacheULabel = new System.Windows.Forms.Label();
 this.quotaULabel = new System.Windows.Forms.Label();
 this.allocatedULabel = new System.Windows.Forms.Label();
 this.blocksULabel = new System.Windows.Forms.Label();
-this.fizeSizeULabel = new System.Windows.Forms.Label();
+this.fileSizeULabel = new System.Windows.Forms.Label();
 this.slotsBox = new System.Windows.Forms.Label();
 this.hashLabel = new System.Windows.Forms.Label();
 this.hashTablesBox = new System.Windows.Forms.Label();
 this.hashKBox = new System.Windows.Forms.Label();
-this.label1 = new System.Windows.Forms.Label();
+this.hashULabel = new System.Windows.Forms.Label();
 this.hashPanel = new System.Windows.Forms.Panel();
 this.titlePanel.SuspendLayout();
 ((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
@@ -405,14 +405,14 @@ this.blocksULabel.Size = new System.Drawing.Size(38, 13);
 this.blocksULabel.TabIndex = 9;
 this.blocksULabel.Text = "blocks";
 // 
-// fizeSizeULabel
+// fileSizeULabel
 // 
-this.fizeSizeULabel.AutoSize = true;
-this.fizeSizeULabel.Location = new System.Drawing.Point(230, 111);
-this.fizeSizeULabel.Name = "fizeSizeULabel";
-this.fizeSizeULabel.Size = new System.Drawing.Size(32, 13);
-this.fizeSizeULabel.TabIndex = 9;
-this.fizeSizeULabel.Text = "bytes";
+this.fileSizeULabel.AutoSize = true;
+this.fileSizeULabel.Location = new System.Drawing.Point(230, 111);
+this.fileSizeULabel.Name = "fileSizeULabel";
+this.fileSizeULabel.Size = new System.Drawing.Size(32, 13);
+this.fileSizeULabel.TabIndex = 9;
+this.fileSizeULabel.Text = "bytes";
 // 
 // slotsBox
 // 
@@ -452,14 +452,14 @@ this.hashKBox.Size = new System.Drawing.Size(10, 13);
 this.hashKBox.TabIndex = 13;
 this.hashKBox.Text = "-";
 // 
-// label1
+// hashULabel
 // 
-this.label1.AutoSize = true;
-this.label1.Location = new System.Drawing.Point(230, 133);
-this.label1.Name = "label1";
-this.label1.Size = new System.Drawing.Size(38, 13);
-this.label1.TabIndex = 14;
-this.label1.Text = "blocks";
+this.hashULabel.AutoSize = true;
+this.hashULabel.Location = new System.Drawing.Point(230, 133);
+this.hashULabel.Name = "hashULabel";
+this.hashULabel.Size = new System.Drawing.Size(38, 13);
+this.hashULabel.TabIndex = 14;
+this.hashULabel.Text = "blocks";
 // 
 // hashPanel
 // 
@@ -475,7 +475,7 @@ this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 this.ClientSize = new System.Drawing.Size(534, 286);
 this.Controls.Add(this.hashPanel);
-this.Controls.Add(this.label1);
+this.Controls.Add(this.hashULabel);
 this.Controls.Add(this.hashKBox);
 this.Controls.Add(this.hashTablesBox);
 this.Controls.Add(this.slotsBox);
@@ -486,7 +486,7 @@ this.Controls.Add(this.blocksBox);
 this.Controls.Add(this.recordsBox);
 this.Controls.Add(this.quotaKBox);
 this.Controls.Add(this.quotaULabel);
-this.Controls.Add(this.fizeSizeULabel);
+this.Controls.Add(this.fileSizeULabel);
 this.Controls.Add(this.blocksULabel);
 this.Controls.Add(this.allocatedULabel);
 this.Controls.Add(this.cacheULabel);
