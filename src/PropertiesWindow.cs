@@ -89,9 +89,9 @@ namespace CookieChipper {
 	/// </summary>
 	private string FormatBytes(int bytes) {
 		if (bytes == 0)
-			return $"(0KB)";
+			return "(0KB)";
 		else if (bytes < 1024)
-			return $"(<1KB)";
+			return "(<1KB)";
 		else {
 			var kbytes = bytes / 1024;
 			return $"({kbytes:N0}KB)";
