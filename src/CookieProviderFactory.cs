@@ -1,6 +1,3 @@
-using System.IO.Compression;
-using System.Net.NetworkInformation;
-
 namespace CookieChipper
 {
     class CookieProviderFactory
@@ -13,9 +10,8 @@ namespace CookieChipper
         /// <returns>An instance of the ICookieProvider</returns>
         public static ICookieProvider Create(bool fileBased)
         {
-            // Both branches are cast because the conditional operator needs one common type; true
-            // gives the file provider.
-            return fileBased ? (ICookieProvider)new CookieFileProvider() : (ICookieProvider)new CookieCacheProvider();
+            // True gives the file provider.
+            return fileBased ? new CookieFileProvider() : new CookieCacheProvider();
         }
     }
 }
