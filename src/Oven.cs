@@ -65,11 +65,10 @@ namespace CookieChipper
                     string line = file.ReadLine();
                     if (line != null)
                     {
-                        long temp;
                         // An unparsable first line sets lastRun to now, so only cookies created
                         // after loading count as Raw.
-                        if (long.TryParse(line, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out temp))
-                        { lastRun = DateTime.FromFileTime(temp); }
+                        if (long.TryParse(line, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out long fileTime))
+                        { lastRun = DateTime.FromFileTime(fileTime); }
                         else { lastRun = DateTime.Now; }
 
                         while ((line = file.ReadLine()) != null)
@@ -88,11 +87,11 @@ namespace CookieChipper
                 foreach (string file in Directory.EnumerateFiles(path,"*.url",SearchOption.AllDirectories))
                 {
                     string url = IniProvider.Read(file, "InternetShortcut", "URL");
-                    if (!string.IsNullOrEmpty(url) && Uri.TryCreate(url, UriKind.Absolute, out Uri NetSite))
+                    if (!string.IsNullOrEmpty(url) && Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
                     {
                         string site;
-                        if (NetSite.Host.StartsWith("www.") && NetSite.Host.Length > 4) { site = NetSite.Host.Substring(4); }
-                        else { site = NetSite.Host; }
+                        if (uri.Host.StartsWith("www.") && uri.Host.Length > 4) { site = uri.Host.Substring(4); }
+                        else { site = uri.Host; }
                         if (!favorites.Contains(site)) { favorites.Add(site); }
                     }
                 }
@@ -145,10 +144,10 @@ namespace CookieChipper
 
         private string HostOf(string domain)
         {
-            Uri Site = new Uri("http://" + domain);
+            Uri uri = new Uri("http://" + domain);
             string host;
-            if (Site.Host.StartsWith("www.") && Site.Host.Length > 4) { host = Site.Host.Substring(4); }
-            else { host = Site.Host; }
+            if (uri.Host.StartsWith("www.") && uri.Host.Length > 4) { host = uri.Host.Substring(4); }
+            else { host = uri.Host; }
             return host;
 
         }
